@@ -6,13 +6,11 @@ using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
 
 using JournalApp.ViewModels;
-using JournalApp.TO;
 using JournalApp.Service;
 using Xamarin.Forms;
 using XLabs.Forms.Controls;
 
 using JournalApp.Helpers;
-using JournalApp.TO.CollectionTO;
 using JournalApp.Models;
 using JournalApp.Views;
 

@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using XLabs.Forms.Controls;
 using JournalApp.NavigationDrawer;
 using JournalApp.Views;
-using JournalApp.Controls;
-using JournalApp.Illustrated;
 using Xamarin;
 
 namespace JournalApp

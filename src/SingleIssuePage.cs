@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using JournalApp.ViewModels;
 using JournalApp.Views;
-using JournalApp.TO;
 using XLabs.Forms.Controls;
 using JournalApp.Helpers;
 

@@ -28,7 +28,7 @@ namespace JournalApp.Service
                 httpClient.Timeout = TimeSpan.FromMilliseconds(15000);
 
                 string ServiceMethod = string.Format("{0}GetArticleAbstract/{1}",
-                     JournalApp.Helpers.Settings.BaseServiceUrl, articleId);
+                     JournalApp.Settings.BaseServiceUrl, articleId);
 
                 var SignServiceHandle = Insights.TrackTime("GetAbstract");
 
@@ -75,7 +75,7 @@ namespace JournalApp.Service
                 // The resources are keyed by the app id from Settings, not by article, so this
                 // call takes no arguments.
                 string ServiceMethod = string.Format("{0}GetArticleWebViewResources/{1}",
-                     JournalApp.Helpers.Settings.BaseServiceUrl, Settings.SitecoreAppId);
+                     JournalApp.Settings.BaseServiceUrl, Settings.SitecoreAppId);
 
                 var SignServiceHandle = Insights.TrackTime("GetArticleWebViewResources");
 
@@ -178,7 +178,7 @@ namespace JournalApp.Service
                 httpClient.Timeout = TimeSpan.FromMilliseconds(15000);
 
                 string ServiceMethod = string.Format("{0}HasAccessBySubId/{1}/{2}",
-                     JournalApp.Helpers.Settings.BaseServiceUrl, Settings.SitecoreAppId, subId);
+                     JournalApp.Settings.BaseServiceUrl, Settings.SitecoreAppId, subId);
 
                 var SignServiceHandle = Insights.TrackTime("GetHasAccessBySubId");
 
@@ -221,7 +221,7 @@ namespace JournalApp.Service
                 httpClient.Timeout = TimeSpan.FromMilliseconds(15000);
 
                 string ServiceMethod = string.Format("{0}GetArticleBySubId/{1}/{2}",
-                     JournalApp.Helpers.Settings.BaseServiceUrl, articleId, subId);
+                     JournalApp.Settings.BaseServiceUrl, articleId, subId);
 
                 var SignServiceHandle = Insights.TrackTime("GetArticleContentBySubId");
 
@@ -248,8 +248,8 @@ namespace JournalApp.Service
                     // "~/media/a.pdf" gets BaseUrl prefixed. A URL with neither prefix stays
                     // unchanged. Replace affects every occurrence, not only the leading one.
                     result.PdfUrl = result.PdfUrl.Contains("/~/media")
-                    ? result.PdfUrl = result.PdfUrl.Replace("/~/media", JournalApp.Helpers.Settings.BaseUrl + "~/media")
-                    : result.PdfUrl = result.PdfUrl.Replace("~/media", JournalApp.Helpers.Settings.BaseUrl + "~/media");
+                    ? result.PdfUrl = result.PdfUrl.Replace("/~/media", JournalApp.Settings.BaseUrl + "~/media")
+                    : result.PdfUrl = result.PdfUrl.Replace("~/media", JournalApp.Settings.BaseUrl + "~/media");
                 }
 
                 return result;
@@ -279,7 +279,7 @@ namespace JournalApp.Service
                 string ServiceSubId = string.IsNullOrEmpty(JournalApp.Helpers.Settings.SubId) ? "free" : JournalApp.Helpers.Settings.SubId;
 
                 string ServiceMethod = string.Format("{0}RecordPdfLoad/{1}/{2}",
-                     JournalApp.Helpers.Settings.BaseServiceUrl, articleId, ServiceSubId);
+                     JournalApp.Settings.BaseServiceUrl, articleId, ServiceSubId);
 
                 var SignServiceHandle = Insights.TrackTime("RecordPdfLoad");
 

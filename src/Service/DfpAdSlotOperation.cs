@@ -7,7 +7,6 @@ using System.Diagnostics;
 using JournalApp;
 using JournalApp.Models;
 using JournalApp.Helpers;
-using JournalApp.Models.Maps;
 using Xamarin;
 
 namespace JournalApp.Service

@@ -1,5 +1,4 @@
 using JournalApp.Models.Web;
-using JournalApp.Models.Data;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;

@@ -8,7 +8,6 @@ using Xamarin;
 using Newtonsoft.Json;
 
 using JournalApp.Models.Web;
-using JournalApp.Models.Data;
 using JournalApp.Helpers;
 
 namespace JournalApp.Service

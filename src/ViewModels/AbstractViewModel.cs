@@ -5,7 +5,6 @@ using Xamarin.Forms;
 
 using JournalApp.Service;
 using JournalApp.Helpers;
-using JournalApp.Models.Data;
 
 namespace JournalApp.ViewModels
 {

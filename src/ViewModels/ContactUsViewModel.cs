@@ -11,7 +11,7 @@ namespace JournalApp.ViewModels
 		public ContactUsViewModel()
 		{
 			//Set the view title
-			Title = "About";
+			Title = "Contact Us";
 
 			ContactUsWvSource = new HtmlWebViewSource ();
 
@@ -67,7 +67,7 @@ namespace JournalApp.ViewModels
 			}
 			catch
 			{
-				new ContentPage().DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
+				new ContentPage().DisplayAlert("Error", "Unable to load Contact Us Content.", "OK");
 			}
 			// Runs after success or failure alike.
 			IsBusy = false;

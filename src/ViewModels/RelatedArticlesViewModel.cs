@@ -2,10 +2,7 @@ using System;
 
 using Xamarin.Forms;
 
-using JournalApp.Models.Interface;
-using JournalApp.Models.Data;
 using JournalApp.Helpers;
-using JournalApp.Data;
 
 namespace JournalApp.ViewModels
 {
@@ -42,7 +39,7 @@ namespace JournalApp.ViewModels
             IsBusy = true;
             GetArticleLibraries.ChangeCanExecute();
 
-            // Stays empty when no article is selected; navigation to the library still happens.
+            // Stays empty when no article is selected; navigation to the favourites still happens.
             var articleId = string.Empty;
 
             if(App.articleselected != null)
@@ -50,10 +47,10 @@ namespace JournalApp.ViewModels
                 articleId = App.articleselected.ItemId;
             }
 
-            LibraryViewModel vm = new LibraryViewModel(App.favoriteservice);
-            // The page type is looked up by the name "Library" and built with the view model as
-            // its only constructor argument, so that page type needs a matching constructor.
-            App.MasterNavPage.Navigation.PushAsync((Page)Activator.CreateInstance(ViewFactory.GetPageViewType("Library"), vm));
+            FavoritesViewModel vm = new FavoritesViewModel();
+            // The favourites page is bound to the view model and pushed on the detail's navigation,
+            // since the MasterDetailPage itself is no navigation page.
+            App.MasterDetail.Detail.Navigation.PushAsync(new FavoritesPage { BindingContext = vm });
 
             // Busy is cleared without waiting for the push to finish, because PushAsync is not
             // awaited.

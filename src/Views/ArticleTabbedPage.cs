@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 
-using JournalApp.TO;
 
 namespace JournalApp.Views
 {

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using JournalApp.Models;
-using JournalApp.Data.Service;
 using System.Linq;
 using System.Net;
 
