@@ -66,7 +66,7 @@ namespace JournalApp.ViewModels
 			}
 			catch
 			{
-				new ContentPage().DisplayAlert("Error", "Unable to load About Content.", "OK");
+				Application.Current.MainPage.DisplayAlert("Error", "Unable to load About Content.", "OK");
 			}
 			// Runs whether the fetch succeeded or failed.
 			IsBusy = false;

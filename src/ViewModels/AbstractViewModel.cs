@@ -105,9 +105,8 @@ namespace JournalApp.ViewModels
             }
             catch (Exception ex)
             {
-                // A throwaway page is used only to raise the alert; the returned task is not
-                // awaited.
-                var test = new ContentPage();
+                // The alert is raised on the page on screen; the returned task is not awaited.
+                var test = Application.Current.MainPage;
                 var error = test.DisplayAlert("Error", "Unable to load Abstract Content.", "OK");
             }
             finally
@@ -138,7 +137,7 @@ namespace JournalApp.ViewModels
             }
             catch
             {
-                var test = new ContentPage();
+                var test = Application.Current.MainPage;
                 var error = test.DisplayAlert("Error", "Unable to load Article Content.", "OK");
             }
             finally

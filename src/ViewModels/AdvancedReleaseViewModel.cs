@@ -60,7 +60,7 @@ namespace JournalApp.ViewModels
             }
             catch
             {
-                var page = new ContentPage();
+                var page = Application.Current.MainPage;
                 page.DisplayAlert("Error", "Unable to load Advanced Release Content.", "OK");
             }
             // Runs after both success and failure, so the command is enabled again even when

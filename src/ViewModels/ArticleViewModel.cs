@@ -129,7 +129,7 @@ namespace JournalApp.ViewModels
                         }
                         else
                         {
-                            ContentPage cp = new ContentPage();
+                            Page cp = Application.Current.MainPage;
                             // DisplayAlert is not awaited, so execution continues straight away.
                             cp.DisplayAlert("Error", login_error, "OK");
 
@@ -159,7 +159,7 @@ namespace JournalApp.ViewModels
 
             catch (Exception)
             {
-                ContentPage cp = new ContentPage();
+                Page cp = Application.Current.MainPage;
                 cp.DisplayAlert("Error", "Unable to load Article Content.", "OK");
             }
             // Reached after both success and a handled failure, so the command is always
@@ -201,7 +201,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                ContentPage cp = new ContentPage();
+                Page cp = Application.Current.MainPage;
                 cp.DisplayAlert("Error", "Unable to load Article Content.", "OK");
             }
 

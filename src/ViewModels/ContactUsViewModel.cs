@@ -67,7 +67,7 @@ namespace JournalApp.ViewModels
 			}
 			catch
 			{
-				new ContentPage().DisplayAlert("Error", "Unable to load Contact Us Content.", "OK");
+				Application.Current.MainPage.DisplayAlert("Error", "Unable to load Contact Us Content.", "OK");
 			}
 			// Runs after success or failure alike.
 			IsBusy = false;

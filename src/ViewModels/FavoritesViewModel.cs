@@ -103,7 +103,7 @@ namespace JournalApp.ViewModels
 			}
 			catch(Exception)
 			{
-				new ContentPage().DisplayAlert("Error", "Unable to load Favorites.", "OK");
+				Application.Current.MainPage.DisplayAlert("Error", "Unable to load Favorites.", "OK");
 			}
 			IsBusy = false;
 			LoadFavoritesCommand.ChangeCanExecute();

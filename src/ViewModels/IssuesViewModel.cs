@@ -106,7 +106,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                ContentPage cp = new ContentPage();
+                Page cp = Application.Current.MainPage;
                 cp.DisplayAlert("Error", "Unable to load Issues Content.", "OK");
             }
             IsBusy = false;

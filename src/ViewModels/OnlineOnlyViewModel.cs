@@ -94,7 +94,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                ContentPage cp = new ContentPage();
+                Page cp = Application.Current.MainPage;
                 cp.DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
             }
             IsBusy = false;

@@ -95,7 +95,7 @@ namespace JournalApp.ViewModels
 			}
 			catch
 			{
-				new ContentPage().DisplayAlert("Error", "Unable to load Issues.", "OK");
+				Application.Current.MainPage.DisplayAlert("Error", "Unable to load Issues.", "OK");
 			}
 
 			// Reached after success or any failure, since the catch takes every exception.

@@ -101,8 +101,8 @@ namespace JournalApp.ViewModels
             }
             catch
             {
-                var c = new ContentPage();
-                // The alert comes from a new page that is never shown.
+                var c = Application.Current.MainPage;
+                // The alert is raised on the page on screen, since a page never shown gets none.
                 c.DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
             }
 
@@ -113,7 +113,7 @@ namespace JournalApp.ViewModels
             // alert.
             if (!OloArticles.Any())
             {
-                var c = new ContentPage();
+                var c = Application.Current.MainPage;
                 c.DisplayAlert("Notice", "No Online-Only Articles Available for " + App.pastoloyear, "OK");
             }
         }

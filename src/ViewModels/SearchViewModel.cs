@@ -92,7 +92,7 @@ namespace JournalApp.ViewModels
 			}
 			catch
 			{
-				new ContentPage().DisplayAlert("Error", "Unable to load Search Results.", "OK");
+				Application.Current.MainPage.DisplayAlert("Error", "Unable to load Search Results.", "OK");
 			}
 			IsBusy = false;
 			LoadSearchCommand.ChangeCanExecute ();
@@ -133,7 +133,7 @@ namespace JournalApp.ViewModels
 			{
 				if (Error != null)
 				{
-					new ContentPage().DisplayAlert("Error", "Unable to load Search Results.", "OK");
+					Application.Current.MainPage.DisplayAlert("Error", "Unable to load Search Results.", "OK");
 				}
 			}
 			else

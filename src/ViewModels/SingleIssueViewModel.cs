@@ -111,7 +111,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                ContentPage cp = new ContentPage();
+                Page cp = Application.Current.MainPage;
                 cp.DisplayAlert("Error", "Unable to load Issue Content.", "OK");
             }
             IsBusy = false;
