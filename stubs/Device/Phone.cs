@@ -20,6 +20,9 @@ namespace StandInDevice
 
         public static UiThread UiThread { get; private set; }
 
+        /// <summary>The page on top of the screen.</summary>
+        public static Page TopPage => onScreen.LastOrDefault();
+
         /// <summary>Everything the phone showed, in order, one line each.</summary>
         public static List<string> Shown { get; } = new List<string>();
         public static List<string> Pages { get; } = new List<string>();

@@ -2,20 +2,37 @@
 // in order. After each piece of work the phone updates which pages are on screen.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Threading;
 
 namespace StandInDevice
 {
-    public class UiThread : SynchronizationContext
+    public class UiThread : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread thread;
         volatile bool running;
+        int workElsewhere;
+        int requests;
+
+        /// <summary>
+        /// Set on this thread, so it flows into all work that starts from here: each other thread
+        /// that picks such work up, and each web request made by it, is counted until it is done.
+        /// </summary>
+        readonly AsyncLocal<bool> fromUi;
 
         public UiThread(Action afterEachWork)
         {
+            fromUi = new AsyncLocal<bool>(change =>
+            {
+                if (change.ThreadContextChanged && !IsCurrent && change.CurrentValue != change.PreviousValue)
+                    Interlocked.Add(ref workElsewhere, change.CurrentValue ? 1 : -1);
+            });
+            DiagnosticListener.AllListeners.Subscribe(this);
             thread = new Thread(() =>
             {
+                fromUi.Value = true;
                 SetSynchronizationContext(this);
                 foreach (var work in queue.GetConsumingEnumerable())
                 {
@@ -70,25 +87,38 @@ namespace StandInDevice
 
         /// <summary>
         /// Waits until this thread has no work left and nothing it awaits is pending: no queued or
-        /// running work here, and no thread-pool work (network replies, database calls) for a while.
+        /// running work here, no work that it started running on other threads, and no web request
+        /// of its waiting for an answer, for three looks in a row.
         /// </summary>
         public void WaitIdle(TimeSpan timeout)
         {
             var deadline = DateTime.UtcNow + timeout;
-            var self = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
-            long completed = -1;
             for (int quiet = 0; quiet < 3;)
             {
                 if (DateTime.UtcNow > deadline)
                     throw new TimeoutException("The UI thread did not come to rest.");
                 Thread.Sleep(20);
-                ThreadPool.GetMaxThreads(out var maxWorkers, out _);
-                ThreadPool.GetAvailableThreads(out var freeWorkers, out _);
-                var idle = queue.Count == 0 && !running && ThreadPool.PendingWorkItemCount == 0
-                    && maxWorkers - freeWorkers <= self && ThreadPool.CompletedWorkItemCount == completed;
-                completed = ThreadPool.CompletedWorkItemCount;
+                var idle = queue.Count == 0 && !running && Volatile.Read(ref workElsewhere) == 0 && Volatile.Read(ref requests) == 0;
                 quiet = idle ? quiet + 1 : 0;
             }
         }
+
+        public void OnNext(KeyValuePair<string, object> value)
+        {
+            if (value.Key == "System.Net.Http.HttpRequestOut.Start")
+                Interlocked.Increment(ref requests);
+            else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+                Interlocked.Decrement(ref requests);
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this, (name, request, context) => fromUi.Value);
+        }
+
+        public void OnCompleted() { }
+
+        public void OnError(Exception error) { }
     }
 }
