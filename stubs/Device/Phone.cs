@@ -176,7 +176,7 @@ namespace StandInDevice
 
             public IIsolatedStorageFile GetUserStoreForApplication()
             {
-                throw new NotSupportedException("The phone keeps no image cache.");
+                return new UserStore();
             }
 
             /// <summary>The phone's browser, mail app and PDF viewer: the URI is recorded.</summary>
@@ -203,6 +203,28 @@ namespace StandInDevice
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
             {
                 return new SizeRequest(new Size(0, 0));
+            }
+        }
+
+        /// <summary>The app's own storage, where Forms caches images: a folder in the temp folder.</summary>
+        class UserStore : IIsolatedStorageFile
+        {
+            static readonly string root = Path.Combine(Path.GetTempPath(), "journalapp-store");
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Path.Combine(root, path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Path.Combine(root, path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Path.Combine(root, path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Path.Combine(root, path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                Directory.CreateDirectory(root);
+                return Task.FromResult<Stream>(new FileStream(Path.Combine(root, path), mode, access, share));
             }
         }
 

@@ -88,12 +88,12 @@ namespace StandInDevice
         /// <summary>
         /// Waits until this thread has no work left and nothing it awaits is pending: no queued or
         /// running work here, no work that it started running on other threads, and no web request
-        /// of its waiting for an answer, for three looks in a row.
+        /// of its waiting for an answer, for five looks in a row.
         /// </summary>
         public void WaitIdle(TimeSpan timeout)
         {
             var deadline = DateTime.UtcNow + timeout;
-            for (int quiet = 0; quiet < 3;)
+            for (int quiet = 0; quiet < 5;)
             {
                 if (DateTime.UtcNow > deadline)
                     throw new TimeoutException("The UI thread did not come to rest.");

@@ -76,23 +76,20 @@ namespace JournalService
                 var year = DateTime.UtcNow.Year;
                 var text = Regex.Replace(dataText, @"\{year(-(\d+))?\}", m => (year - (m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0)).ToString());
                 var data = JsonNode.Parse(text.Replace("{host}", request.Url.Authority)).AsObject();
-                string body = null;
-                var result = Route(data, request, ref body);
-                if (body != null)
-                {
-                    var bytes = MakePdf(body);
-                    response.ContentType = "application/pdf";
-                    response.OutputStream.Write(bytes, 0, bytes.Length);
-                }
-                else if (result == null)
+                string pdfTitle = null;
+                var result = Route(data, request, ref pdfTitle);
+                if (pdfTitle == null && result == null)
                 {
                     response.StatusCode = 404;
                 }
                 else
                 {
-                    var bytes = Encoding.UTF8.GetBytes(result.ToJsonString());
-                    response.ContentType = "application/json; charset=utf-8";
-                    response.OutputStream.Write(bytes, 0, bytes.Length);
+                    // Headers and body leave in one write, so the answer is not split on the wire.
+                    var bytes = pdfTitle != null ? MakePdf(pdfTitle) : Encoding.UTF8.GetBytes(result.ToJsonString());
+                    response.ContentType = pdfTitle != null ? "application/pdf" : "application/json; charset=utf-8";
+                    response.ContentLength64 = bytes.Length;
+                    response.Close(bytes, false);
+                    return;
                 }
             }
             catch (Exception)
