@@ -2,13 +2,12 @@
 // in order. After each piece of work the phone updates which pages are on screen.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Threading;
 
 namespace StandInDevice
 {
-    public class UiThread : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    public class UiThread : SynchronizationContext
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread thread;
@@ -21,6 +20,7 @@ namespace StandInDevice
         /// that picks such work up, and each web request made by it, is counted until it is done.
         /// </summary>
         readonly AsyncLocal<bool> fromUi;
+        readonly RequestCounter requestCounter;
 
         public UiThread(Action afterEachWork)
         {
@@ -29,7 +29,7 @@ namespace StandInDevice
                 if (change.ThreadContextChanged && !IsCurrent && change.CurrentValue != change.PreviousValue)
                     Interlocked.Add(ref workElsewhere, change.CurrentValue ? 1 : -1);
             });
-            DiagnosticListener.AllListeners.Subscribe(this);
+            requestCounter = new RequestCounter(this);
             thread = new Thread(() =>
             {
                 fromUi.Value = true;
@@ -103,22 +103,26 @@ namespace StandInDevice
             }
         }
 
-        public void OnNext(KeyValuePair<string, object> value)
+        /// <summary>Counts the web requests made from here, from their start until their answer is read.</summary>
+        class RequestCounter : EventListener
         {
-            if (value.Key == "System.Net.Http.HttpRequestOut.Start")
-                Interlocked.Increment(ref requests);
-            else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
-                Interlocked.Decrement(ref requests);
+            readonly UiThread owner;
+
+            public RequestCounter(UiThread owner)
+            {
+                this.owner = owner;
+                EventSourceCreated += (s, e) =>
+                {
+                    if (e.EventSource.Name == "System.Net.Http")
+                        EnableEvents(e.EventSource, EventLevel.Informational);
+                };
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                if (owner?.fromUi.Value == true && (e.EventName == "RequestStart" || e.EventName == "RequestStop"))
+                    Interlocked.Add(ref owner.requests, e.EventName == "RequestStart" ? 1 : -1);
+            }
         }
-
-        public void OnNext(DiagnosticListener listener)
-        {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this, (name, request, context) => fromUi.Value);
-        }
-
-        public void OnCompleted() { }
-
-        public void OnError(Exception error) { }
     }
 }
