@@ -23,8 +23,6 @@ namespace StandInDevice
         /// <summary>The page on top of the screen.</summary>
         public static Page TopPage => onScreen.LastOrDefault();
 
-        /// <summary>Everything the phone showed, in order, one line each.</summary>
-        public static List<string> Shown { get; } = new List<string>();
         public static List<string> Pages { get; } = new List<string>();
         public static List<string> Alerts { get; } = new List<string>();
         public static List<string> ActionSheets { get; } = new List<string>();
@@ -81,10 +79,7 @@ namespace StandInDevice
         public static void Record<T>(List<T> list, T line)
         {
             lock (gate)
-            {
                 list.Add(line);
-                Shown.Add(line.ToString());
-            }
             Console.WriteLine(line);
         }
 
@@ -197,7 +192,7 @@ namespace StandInDevice
 
             public void QuitApplication()
             {
-                Record(Shown, "quit");
+                Console.WriteLine("quit");
             }
 
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)

@@ -36,7 +36,7 @@ namespace JournalApp.Tests
                 property.SetValue(null, property.PropertyType.IsValueType ? Activator.CreateInstance(property.PropertyType) : null);
             App.hasAccess = false;
             CrossPermissions.Answer = PermissionStatus.Granted;
-            foreach (var list in new System.Collections.IList[] { Phone.Shown, Phone.Pages, Phone.Alerts, Phone.ActionSheets, Phone.OpenedUris, Phone.Shares, Phone.Crashes })
+            foreach (var list in new System.Collections.IList[] { Phone.Pages, Phone.Alerts, Phone.ActionSheets, Phone.OpenedUris, Phone.Shares, Phone.Crashes })
                 list.Clear();
             Phone.ActionSheetAnswers.Clear();
             PhoneHead.Start(Service.Address);
