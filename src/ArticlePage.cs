@@ -154,6 +154,9 @@ namespace JournalApp
                 // so a page URL holding ".png" anywhere also lands here.
                 if (subStrings.Any(f => e.Url.Contains(f)))
                 {
+                    // The WebView itself never follows the link, even when opening the viewer
+                    // fails. Set before the await, while the event is still being raised.
+                    e.Cancel = true; // Cancel the current browser event
                     try
                     {
                         // Wrap the possible error in a try/catch just in case 
@@ -171,9 +174,6 @@ namespace JournalApp
                     {
                         // NameResolutionFailure
                     }
-                    // The WebView itself never follows the link, even when opening the viewer
-                    // fails.
-                    e.Cancel = true; // Cancel the current browser event
                 }
                 else if (e.Url.StartsWith("http") || e.Url.StartsWith("mailto"))
                 {
@@ -209,9 +209,8 @@ namespace JournalApp
 
         private void SubmitButtonClicked(object sender, EventArgs args)
         {
-            // Only an empty string is rejected; a null Text, as on an untouched Entry, goes on to
-            // be saved as the subscription id.
-            if (txtSubNum.Text == string.Empty)
+            // An empty string, or a null Text as on an untouched Entry, is rejected.
+            if (string.IsNullOrEmpty(txtSubNum.Text))
             {
                 DisplayAlert("Error", "Please Enter Subscription Number", "Ok");
                 return;

@@ -53,8 +53,8 @@ namespace JournalApp
             {
                 var choice = await DisplayActionSheet(null, "CANCEL", null, Buttons);
                 // A choice that is not cancel is one of the year strings, so it can be converted
-                // back to an int below.
-                if (choice.ToLower() == "cancel")
+                // back to an int below. A sheet dismissed without a choice returns null.
+                if (choice == null || choice.ToLower() == "cancel")
                 {
                     return;
                 }

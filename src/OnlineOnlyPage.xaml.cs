@@ -44,8 +44,8 @@ namespace JournalApp
                 var dropAction = await DisplayActionSheet(null, "CANCEL", null, Buttons);
 
                 // The sheet returns the cancel button's own text, so this comparison must match
-                // the "CANCEL" label passed above.
-                if (dropAction.ToLower() == "cancel")
+                // the "CANCEL" label passed above; dismissed without a choice, it returns null.
+                if (dropAction == null || dropAction.ToLower() == "cancel")
                 {
                     return;
                 }

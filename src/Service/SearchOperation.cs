@@ -28,9 +28,9 @@ namespace JournalApp.Service
 			                               Settings.SitecoreAppId, searchTerm); 
 			var watch = new Stopwatch();
 			watch.Start();
-			// The cancellation token is never passed here, so cancelling does not stop the
-			// request.
-			var httpResponse = await httpClient.GetStringAsync(serviceUrl);
+			// Cancelling the token stops the request.
+			var response = await httpClient.GetAsync(serviceUrl, cancelToken);
+			var httpResponse = await response.EnsureSuccessStatusCode().Content.ReadAsStringAsync();
 			watch.Stop();
 			GAHelper.ServiceTiming (watch.ElapsedMilliseconds, "Search Service", "Get Search Results");
 

@@ -282,12 +282,12 @@ namespace JournalApp.ViewModels
         {
             ArticleContent currentart = null;
 
-            // Content is fetched when nothing is cached, or when a different article is selected
-            // and the cached one has full text. Otherwise the cached App.currentarticle is reused.
+            // Content is fetched when nothing is cached, when a different article is selected or
+            // when the cached one has no full text. Otherwise the cached App.currentarticle is reused.
             if (App.currentarticle == null ||
                 (App.articleselected != null && App.currentarticle != null
-                && App.articleselected.ItemId != App.currentarticle.ItemId
-                && !string.IsNullOrEmpty(App.currentarticle.FullText)))
+                && (App.articleselected.ItemId != App.currentarticle.ItemId
+                || string.IsNullOrEmpty(App.currentarticle.FullText))))
             {
                 currentart = await
                     ArticleContentOperation.GetArticleContentBySubIdAsync(CurrentArticle.ItemId, subid);

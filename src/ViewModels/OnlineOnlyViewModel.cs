@@ -48,14 +48,14 @@ namespace JournalApp.ViewModels
 
             try
             {
-                // The current issue year is copied only when no olo year is set. On every other
-                // run, including reruns, oloyear is reset to the current UTC year.
+                // The current issue year is copied only when no olo year is set; with no current
+                // issue year either, the current UTC year is taken. A year once set is kept.
                 if(App.oloyear == null && App.currentissueyear != null)
                 {
                     App.oloyear = App.currentissueyear;
                 }
 
-                else
+                else if (App.oloyear == null)
                 {
                     App.oloyear = DateTime.UtcNow.Year.ToString();
                 }

@@ -58,6 +58,7 @@ namespace JournalApp.ViewModels
                 if (App.pastoloyear == null)
                 {
                    this.IsBusy = false;
+                    LoadOloCommand.ChangeCanExecute();
                     return;
                 }
 

@@ -115,17 +115,17 @@ namespace JournalApp.ViewModels
 			// OnSearchCompleted never runs for the old one and stale results cannot replace newer
 			// ones.
 			var ct = lastCancelSource.Token;
+			var searchText = SearchText;
 			// taskscheduler fromcurrentsynchronizationcontext allows the continuations to run on the main UI so you can update UI elements from that task.
 			SearchOperation.GetSearchResultsContentAsync(SearchText, ct).
-				ContinueWith(t => OnSearchCompleted(SearchText, t),
+				ContinueWith(t => OnSearchCompleted(searchText, t),
 					ct,
 					TaskContinuationOptions.None,
 					TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		/// <summary>
-		/// searchText is read from the property when the continuation runs, so it can differ from
-		/// the text that was searched.
+		/// searchText is the text that was searched, taken when the search started.
 		/// </summary>
 		private void OnSearchCompleted(string searchText, Task<ObservableCollection<ArticleListing>> searchTask)
 		{

@@ -19,6 +19,9 @@ namespace JournalApp.Tests
         {
             Toolbar("Years");
             Assert.IsType<IssuesPage>(Top);
+            Phone.ActionSheetAnswers.Enqueue(null);
+            Toolbar("Years");
+            Assert.IsType<IssuesPage>(Top);
 
             Toolbar("Years", LastYear);
             Assert.Contains("[" + Year + ", " + LastYear + ", " + (DateTime.UtcNow.Year - 2) + "]", Phone.ActionSheets[0]);
@@ -84,6 +87,7 @@ namespace JournalApp.Tests
         [Fact]
         public void FreeArticleTabsShowTheFullTextWithTheTabsScript()
         {
+            App.currentarticle = new ArticleContent { ItemId = "a2", FullText = string.Empty };
             var resources = "<head><link rel=\"stylesheet\" href=\"article.css\" /><script src=\"jquery.js\"></script><script>var $j = jQuery.noConflict();</script></head>";
             foreach (var (tab, script) in new[] { (1, ""), (2, "$j('.figure').show();"), (3, "$j('.reference').show();") })
             {
@@ -256,12 +260,24 @@ namespace JournalApp.Tests
         public void OnlineOnlyListsThisYearAndYearsOpensLastYear()
         {
             Menu("Online Only");
+            Phone.ActionSheetAnswers.Enqueue(null);
+            Toolbar("Years");
+            Assert.Empty(Phone.Crashes);
             Assert.Equal(new[] { "Telehealth Follow-Up for Patients Discharged After an...", "Smoking Cessation Counselling in Primary Care" },
                 Rows(Named<ListView>("listView"), "ShortArticleTitle"));
             Toolbar("Years", LastYear);
             Assert.IsType<PastOnlineOnlyPage>(Top);
             Assert.Equal(new[] { "Allergen Immunotherapy in Adults: A Ten-Year Cohort" }, Rows(Named<ListView>("listView"), "ShortArticleTitle"));
             Assert.Empty(Phone.Alerts);
+        }
+
+        [Fact]
+        public void OnlineOnlyLoadedAgainKeepsTheCurrentIssuesYear()
+        {
+            App.currentissueyear = LastYear;
+            Menu("Online Only");
+            Do(() => ((OnlineOnlyViewModel)Top.BindingContext).LoadOloCommand.Execute(null));
+            Assert.Equal(new[] { "Allergen Immunotherapy in Adults: A Ten-Year Cohort" }, Rows(Named<ListView>("listView"), "ShortArticleTitle"));
         }
 
         [Fact]

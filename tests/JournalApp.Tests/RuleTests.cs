@@ -92,6 +92,10 @@ namespace JournalApp.Tests
             Do(() => viewModel.LoadSingleIssueCommand.Execute(null));
             Assert.Equal(new[] { "a5", "a6" }, viewModel.CurrentIssue.Select(a => a.ItemId));
             Assert.Empty(Phone.Alerts);
+
+            App.issueselected = new Issue { ItemId = "issue-none", IssueName = "May " + Year };
+            Do(() => viewModel.LoadSingleIssueCommand.Execute(null));
+            Assert.Equal("alert: Error: Unable to load Issue Content.", Phone.Alerts.Single());
         }
     }
 }
