@@ -117,7 +117,7 @@ namespace JournalApp.ViewModels
 			var ct = lastCancelSource.Token;
 			var searchText = SearchText;
 			// taskscheduler fromcurrentsynchronizationcontext allows the continuations to run on the main UI so you can update UI elements from that task.
-			SearchOperation.GetSearchResultsContentAsync(SearchText, ct).
+			SearchOperation.GetSearchResultsContentAsync(searchText, ct).
 				ContinueWith(t => OnSearchCompleted(searchText, t),
 					ct,
 					TaskContinuationOptions.None,
