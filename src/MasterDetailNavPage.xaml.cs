@@ -25,7 +25,7 @@ namespace JournalApp
             // Create Master
             Master = master = new HomeMasterView(ViewModel);
 
-            var page = new NavigationPage(master.PageSelection) { BarBackgroundColor = Color.FromHex("#ebebeb"), BarTextColor = Color.FromHex("#851013") };
+            var page = new NavigationPage(master.PageSelection) { BarBackgroundColor = Color.FromHex("#ebebeb"), BarTextColor = Color.FromHex(Settings.AppMainHexColor) };
 
             // Detail
             Detail = page;
@@ -52,7 +52,7 @@ namespace JournalApp
                 {
                     // A section's stack is created on its first selection, rooted at the page the
                     // menu selected.
-                    page2 = new NavigationPage(master.PageSelection) { BarBackgroundColor = Color.FromHex("#ebebeb"), BarTextColor = Color.FromHex("#851013") };
+                    page2 = new NavigationPage(master.PageSelection) { BarBackgroundColor = Color.FromHex("#ebebeb"), BarTextColor = Color.FromHex(Settings.AppMainHexColor) };
                     pages.Add(menuType, page2);
                 }
 
