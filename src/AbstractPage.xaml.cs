@@ -73,12 +73,12 @@ namespace JournalApp
                 if (item != null)
                 {
                     var shareService = DependencyService.Get<Helpers.IShare>(); // Gets your device's Share Interface
-                    shareService.ShareLink("Article you may be interested in from " + (Settings.JournalAbbv.ToUpper ()), item.ArticleTitle, item.ArticleUrl);
+                    shareService.ShareLink("Article you may be interested in from " + Settings.JournalAbbv.ToUpper (), item.ArticleTitle, item.ArticleUrl);
                 }
                 else if (App.articleselected != null)
                 {
                     var shareService = DependencyService.Get<Helpers.IShare>(); // Gets your device's Share Interface
-                    shareService.ShareLink("Article you may be interested in from " + (Settings.JournalAbbv.ToUpper ()), App.articleselected.ArticleTitle, App.articleselected.ArticleUrl);
+                    shareService.ShareLink("Article you may be interested in from " + Settings.JournalAbbv.ToUpper (), App.articleselected.ArticleTitle, App.articleselected.ArticleUrl);
                 }
                 IsBusy = false;
             }));

@@ -386,7 +386,7 @@ namespace JournalApp
 
             // The tab index (0 full text, 1 figures, 2 references) is sent as the event label;
             // App.articleselected must be set by this point or this line throws.
-            GAHelper.EventTrack("Article View", "Article View", App.articleselected.ArticleUrl, (fulltextfiguresreferences).ToString());
+            GAHelper.EventTrack("Article View", "Article View", App.articleselected.ArticleUrl, fulltextfiguresreferences.ToString());
 
             // Loading is skipped when a title is already shown and the info visibility still
             // matches the app-wide flag, so switching tabs does not reload unchanged content.

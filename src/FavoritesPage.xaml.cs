@@ -32,7 +32,7 @@ namespace JournalApp {
         }
 
         public async void OnDelete(object sender, EventArgs e) {
-            var mi = ((MenuItem)sender); 
+            var mi = (MenuItem)sender;
             if(mi.CommandParameter == null) { return; }
             object ob = mi.CommandParameter;
             // The delete is waited on in a background task so the UI thread stays free;

@@ -30,7 +30,7 @@ namespace JournalApp
 
 		public HomeMasterView(HomeViewModel viewModel)
 		{
-			Icon = (FileImageSource)"hamburger.png";
+			Icon = "hamburger.png";
 
 			BindingContext = viewModel;
 
@@ -89,41 +89,41 @@ namespace JournalApp
 					if (about == null){
 						about = new AboutPage();
 					}
-					PageSelection = about as Page;
+					PageSelection = about;
 					break;
 				case (MenuType.ContactUs):
 					if (contactus == null){
 						contactus = new ContactUsPage();
 					}
-					PageSelection = contactus as Page;
+					PageSelection = contactus;
 					break;
 				case (MenuType.AdvancedRelease):
 					if (advancedrelease == null){
 						advancedrelease = new AdvancedReleasePage();
 					}
-					PageSelection = advancedrelease as Page;
+					PageSelection = advancedrelease;
 					break;
 				case (MenuType.OnlineOnly):
 					if (onlineonly == null){
 						onlineonly = new OnlineOnlyPage();
 					}
-					PageSelection = onlineonly as Page;
+					PageSelection = onlineonly;
 					break;
 				case (MenuType.Issues):
 					if (issues == null){
 						issues = new IssuesPage();
 					}
-					PageSelection = issues as Page;
+					PageSelection = issues;
 					break;
 				case (MenuType.Favorites):
 					// Favorites and search get a new page on every selection, so their state is
 					// rebuilt each time.
 					FavoritesPage fav = new FavoritesPage();
-					PageSelection = fav as Page;
+					PageSelection = fav;
 					break;
 				case (MenuType.Search):
 					SearchPage search = new SearchPage();
-					PageSelection = search as Page;
+					PageSelection = search;
 					break;
 				}
 			};

@@ -31,7 +31,7 @@ namespace JournalApp
 
             // Reference past issues
             var currentDate = DateTime.UtcNow;
-            var previousCutOff = currentDate.AddYears(-Convert.ToInt32(cutOffYears));
+            var previousCutOff = currentDate.AddYears(-cutOffYears);
             var currentYear = currentDate.Year;
             var previousYear = previousCutOff.Year;
 

@@ -21,7 +21,7 @@ namespace JournalApp
             // Loop thru past years
             int yearsBeforeCurrentYear = Convert.ToInt32(App.cutOffYears);
             DateTime cutOffDate = DateTime.UtcNow;
-            DateTime cutOffDate2 = cutOffDate.AddYears(-Convert.ToInt32(yearsBeforeCurrentYear));
+            DateTime cutOffDate2 = cutOffDate.AddYears(-yearsBeforeCurrentYear);
             int currentYear = cutOffDate.Year;
             int cutOffYear = cutOffDate2.Year;
 
