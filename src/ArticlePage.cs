@@ -305,7 +305,7 @@ namespace JournalApp
                         var stream = await DownloadPdfOperation.GetCdnArticlePdf(App.currentarticle.PdfUrl);
                         DependencyService.Get<IStorage>().SaveFiletoPath(stream, pdfFilename);
 
-                        var ArticleContent = await ArticleContentOperation.RecordPdfLoadAsync(App.currentarticle.ItemId);
+                        await ArticleContentOperation.RecordPdfLoadAsync(App.currentarticle.ItemId);
 
 
                     }
@@ -326,7 +326,7 @@ namespace JournalApp
 
                         // The file is already on disk, so a failure to record the load is ignored
                         // and the PDF still opens.
-                        var ArticleContent = await ArticleContentOperation.RecordPdfLoadAsync(App.currentarticle.ItemId);
+                        await ArticleContentOperation.RecordPdfLoadAsync(App.currentarticle.ItemId);
 
                     }
                     catch (Exception ex)

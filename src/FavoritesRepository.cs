@@ -43,7 +43,7 @@ namespace JournalApp
                     return;
                 }
 
-                var result = await conn.InsertAsync(item).ConfigureAwait(false);
+                await conn.InsertAsync(item).ConfigureAwait(false);
 
                 this.StatusMessage = "Added to Favorites!";
             }
@@ -51,7 +51,7 @@ namespace JournalApp
             {
                 // Any failure, including a null item or missing ItemId, ends here, so the method
                 // never throws.
-                this.StatusMessage = string.Format("Error Adding Article to Favorites.");
+                this.StatusMessage = "Error Adding Article to Favorites.";
             }
         }
 
@@ -64,12 +64,12 @@ namespace JournalApp
                     throw new Exception("Null Item");
                 }
                 // Deletes by primary key, so only ItemId has to match the stored row.
-                var result = await conn.DeleteAsync(item).ConfigureAwait(false);
+                await conn.DeleteAsync(item).ConfigureAwait(false);
                 this.StatusMessage = "Removed from Favorites!";
             }
             catch (Exception ex)
             {
-                this.StatusMessage = string.Format("Error Removing Article from Favorites.");
+                this.StatusMessage = "Error Removing Article from Favorites.";
             }
         }
 

@@ -118,12 +118,10 @@ namespace JournalApp
 				case (MenuType.Favorites):
 					// Favorites and search get a new page on every selection, so their state is
 					// rebuilt each time.
-					FavoritesPage fav = new FavoritesPage();
-					PageSelection = fav;
+					PageSelection = new FavoritesPage();
 					break;
 				case (MenuType.Search):
-					SearchPage search = new SearchPage();
-					PageSelection = search;
+					PageSelection = new SearchPage();
 					break;
 				}
 			};

@@ -39,14 +39,9 @@ namespace JournalApp
             // Holds cutOffYears + 1 entries, newest first: with a cut-off of 2 in 2024 the sheet
             // lists 2024, 2023 and 2022.
             string[] Buttons = new string[cutOffYears + 1];
-            string issueyear;
             for (int index = 0; index <= cutOffYears; index++)
             {
-                // the counter of range of years
-                int range = currentYear - index;
-                issueyear = range.ToString();
-                Buttons[index] = issueyear;
-                
+                Buttons[index] = (currentYear - index).ToString();
             }
 
             this.ToolbarItems.Add(new ToolbarItem("Years", null, async () =>

@@ -32,10 +32,7 @@ namespace JournalApp
 
             for (int i = 0; i <= yearsBeforeCurrentYear; i++)
             {
-                // Decreasing the integer effective date period
-                var integerEffectiveDatePeriodNew = currentYear - i;
-
-                Buttons[i] = "" + integerEffectiveDatePeriodNew;
+                Buttons[i] = (currentYear - i).ToString();
             }
 
             // Show previous year's issues

@@ -19,8 +19,7 @@ namespace JournalApp.Helpers
         public static string GetPartialString(string source, int maxChars, char delimiter)
         {
             // Tags are stripped before measuring, so maxChars counts only visible text.
-            string output = string.Empty;
-            output = StripTagsCharArray(source).Trim();
+            string output = StripTagsCharArray(source).Trim();
             if (output.Length > maxChars)
             {
                 // Cuts at maxChars, then drops the last piece after the delimiter, because that

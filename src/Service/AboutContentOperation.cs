@@ -45,8 +45,7 @@ namespace JournalApp.Service
         public static string DeserializeAboutContent(string content)
         {
             AboutResult json = JsonConvert.DeserializeObject<AboutResult>(content);
-            var htmlcontent = json.GetAboutResult;
-            return htmlcontent;
+            return json.GetAboutResult;
         }
     }
 }

@@ -45,9 +45,7 @@ namespace JournalApp.Service
             string serviceName = "Get Advanced Release Content";
             GAHelper.ServiceTiming(sw.ElapsedMilliseconds, serviceCategory, serviceName);
 
-            ObservableCollection<ArticleListing> releasecontent = DeserializeAdvancedRelease(content);
-
-            return releasecontent;
+            return DeserializeAdvancedRelease(content);
         }
 
         /// <summary>

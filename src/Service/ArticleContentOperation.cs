@@ -47,8 +47,7 @@ namespace JournalApp.Service
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get Abstract Content");
 
-                var result = DeserializeAbstractContent(content);
-                return result;
+                return DeserializeAbstractContent(content);
 
             }
         }
@@ -91,8 +90,7 @@ namespace JournalApp.Service
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get ArticleWebViewResources");
 
-                var result = DeserializeArticleWebViewResources(content);
-                return result;
+                return DeserializeArticleWebViewResources(content);
 
             }
         }
@@ -194,8 +192,7 @@ namespace JournalApp.Service
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get HasAccess by SubId");
 
-                var result = DeserializeHasAccess(content);
-                return result;
+                return DeserializeHasAccess(content);
 
             }
         }
@@ -295,9 +292,7 @@ namespace JournalApp.Service
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get RecordPdfLoad");
 
-                var result = DeserializeRecordPdf(content);
-
-                return result;
+                return DeserializeRecordPdf(content);
 
             }
         }

@@ -44,9 +44,7 @@ namespace JournalApp.Service
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article List Service", "Get Article List By Issue");
 
-                var result = DeserializeArticleListByIssue(content);
-
-                return result;
+                return DeserializeArticleListByIssue(content);
 
             }
         }

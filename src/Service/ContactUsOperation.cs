@@ -45,8 +45,7 @@ namespace JournalApp.Service
         public static string DeserializeContactUs(string content)
         {
             ContactUsResult json = JsonConvert.DeserializeObject<ContactUsResult>(content);
-            var htmlContent = json.GetContactUsResult;
-            return htmlContent;
+            return json.GetContactUsResult;
         }
     }
 }

@@ -37,8 +37,7 @@ namespace JournalApp.Service
 			watch.Stop();
 			trackhandle.Stop ();
 			GAHelper.ServiceTiming (watch.ElapsedMilliseconds, "Dfp AdSlot Service", "Get AdSlot Name");
-			var responseJson = DeserializeAdSlot(httpResponse);
-			return responseJson;
+			return DeserializeAdSlot(httpResponse);
 		}
 
 		public static string DeserializeAdSlot(string content)

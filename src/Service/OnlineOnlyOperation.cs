@@ -46,9 +46,7 @@ namespace JournalApp.Service
             // Timing is sent to Google Analytics only after a successful fetch.
             GAHelper.ServiceTiming(sw.ElapsedMilliseconds, serviceCategory, serviceName);
 
-            List<YearOLOArticleList> olocontent = DeserializeOnlineOnly(content);
-
-            return olocontent;
+            return DeserializeOnlineOnly(content);
         }
 
         /// <summary>

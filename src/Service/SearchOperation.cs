@@ -34,8 +34,7 @@ namespace JournalApp.Service
 			watch.Stop();
 			GAHelper.ServiceTiming (watch.ElapsedMilliseconds, "Search Service", "Get Search Results");
 
-			var responseJson = DeserializeSearchResults(httpResponse);
-			return responseJson;
+			return DeserializeSearchResults(httpResponse);
 		}
 
 		public static ObservableCollection<ArticleListing> DeserializeSearchResults(string content)

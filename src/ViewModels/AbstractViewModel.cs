@@ -59,8 +59,7 @@ namespace JournalApp.ViewModels
                 //make sure resources for webview are loaded
                 if (App.AppWebViewResource == null || App.AppWebViewResource.HtmlResources == null)
                 {
-                    ArticleWebViewResource webviewresource = await ArticleContentOperation.GetArticleWebViewResourcesAsync();
-                    App.AppWebViewResource = webviewresource;
+                    App.AppWebViewResource = await ArticleContentOperation.GetArticleWebViewResourcesAsync();
                 }
 
                 //if not current article toggle info message
@@ -98,16 +97,12 @@ namespace JournalApp.ViewModels
                 OnPropertyChanged("DOI");
                 OnPropertyChanged("Citation");
 
-				//This is being used to force the Article Info Visiblity on ViewStateSet
-                var temp = App.ArticleInfoVisible;
-                App.ArticleInfoVisible = temp;
                 SetArtInfoVisible();
             }
             catch (Exception ex)
             {
                 // The alert is raised on the page on screen; the returned task is not awaited.
-                var test = Application.Current.MainPage;
-                var error = test.DisplayAlert("Error", "Unable to load Abstract Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Abstract Content.", "OK");
             }
             finally
             {
@@ -137,8 +132,7 @@ namespace JournalApp.ViewModels
             }
             catch
             {
-                var test = Application.Current.MainPage;
-                var error = test.DisplayAlert("Error", "Unable to load Article Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Article Content.", "OK");
             }
             finally
             {
@@ -171,13 +165,9 @@ namespace JournalApp.ViewModels
         //PUBLIC METHODS
         public string FormatHtml(string rawarticlehtml)
         {
-            var webviewresource = string.Empty;
-
             // Wraps the body as html, shared resources, then body; the resources sit before the
             // body tag with no head element around them.
-            webviewresource = "<html>" + App.AppWebViewResource.HtmlResources + "<body>" + rawarticlehtml + "</body></html>";
-
-            return webviewresource;
+            return "<html>" + App.AppWebViewResource.HtmlResources + "<body>" + rawarticlehtml + "</body></html>";
         }
 	}
 }

@@ -60,8 +60,7 @@ namespace JournalApp.ViewModels
             }
             catch
             {
-                var page = Application.Current.MainPage;
-                page.DisplayAlert("Error", "Unable to load Advanced Release Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Advanced Release Content.", "OK");
             }
             // Runs after both success and failure, so the command is enabled again even when
             // loading throws.

@@ -129,9 +129,8 @@ namespace JournalApp.ViewModels
                         }
                         else
                         {
-                            Page cp = Application.Current.MainPage;
                             // DisplayAlert is not awaited, so execution continues straight away.
-                            cp.DisplayAlert("Error", login_error, "OK");
+                            Application.Current.MainPage.DisplayAlert("Error", login_error, "OK");
 
                             // A rejected SubId is cleared, so the next load falls back to the free
                             // check or subscription help.
@@ -148,19 +147,13 @@ namespace JournalApp.ViewModels
                     }
                 }
 
-                // Reassigning the value to itself leaves App.ArticleInfoVisible unchanged; only
-                // SetArtInfoVisible has an effect.
-                bool infovisible = App.ArticleInfoVisible;
-
-                App.ArticleInfoVisible = infovisible;
                 SetArtInfoVisible();
 
             }
 
             catch (Exception)
             {
-                Page cp = Application.Current.MainPage;
-                cp.DisplayAlert("Error", "Unable to load Article Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Article Content.", "OK");
             }
             // Reached after both success and a handled failure, so the command is always
             // re-enabled.
@@ -201,8 +194,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                Page cp = Application.Current.MainPage;
-                cp.DisplayAlert("Error", "Unable to load Article Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Article Content.", "OK");
             }
 
             IsBusy = false;
@@ -216,14 +208,11 @@ namespace JournalApp.ViewModels
         /// <param name="rawarticlehtml"></param>
         public string FormatHtml (string rawarticlehtml)
         {
-            string newhtml = string.Empty;
-
             // ArticleWebViewJQuery must be set by SetResources beforehand, so the ready script
             // matches the selected tab.
-            newhtml = "<html>" + App.AppWebViewResource.HtmlResources 
+            return "<html>" + App.AppWebViewResource.HtmlResources 
                         + "<script>$j(document).ready(function () {" + App.ArticleWebViewJQuery + "});</script>" 
                         + "<body>" + rawarticlehtml + "</body>" + "</html>";
-            return newhtml;
         }
         
 
@@ -280,8 +269,6 @@ namespace JournalApp.ViewModels
         /// <param name="subid"></param>
         public async Task GetArticleHtmlandUpdate(string subid)
         {
-            ArticleContent currentart = null;
-
             // Content is fetched when nothing is cached, when a different article is selected or
             // when the cached one has no full text. Otherwise the cached App.currentarticle is reused.
             if (App.currentarticle == null ||
@@ -289,14 +276,11 @@ namespace JournalApp.ViewModels
                 && (App.articleselected.ItemId != App.currentarticle.ItemId
                 || string.IsNullOrEmpty(App.currentarticle.FullText))))
             {
-                currentart = await
+                App.currentarticle = await
                     ArticleContentOperation.GetArticleContentBySubIdAsync(CurrentArticle.ItemId, subid);
-
-                App.currentarticle = currentart;
             }
 
-            // Reads App.currentarticle rather than the local result, so a cached article is
-            // rendered when no fetch happened.
+            // Reads App.currentarticle, so a cached article is rendered when no fetch happened.
             WvSource.Html = FormatHtml(App.currentarticle.FullText);
             SubVisible = false;
             // The article and subscription panes are always mutually exclusive.

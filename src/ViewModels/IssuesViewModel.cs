@@ -82,12 +82,9 @@ namespace JournalApp.ViewModels
                 }
 
 
-                ObservableCollection<Issue> temp = new ObservableCollection<Issue>();
-                temp.Add(current_issue);
-
                 // The property is replaced by a new one-item collection, so the change event is
                 // raised explicitly.
-                CurrentIssue = temp;
+                CurrentIssue = new ObservableCollection<Issue> { current_issue };
                 OnPropertyChanged("CurrentIssue");
 
                 CurrentYear = true;
@@ -106,8 +103,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                Page cp = Application.Current.MainPage;
-                cp.DisplayAlert("Error", "Unable to load Issues Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Issues Content.", "OK");
             }
             IsBusy = false;
             LoadIssuesCommand.ChangeCanExecute();

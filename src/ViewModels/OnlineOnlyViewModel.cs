@@ -94,8 +94,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                Page cp = Application.Current.MainPage;
-                cp.DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
             }
             IsBusy = false;
             LoadOloCommand.ChangeCanExecute();

@@ -102,9 +102,8 @@ namespace JournalApp.ViewModels
             }
             catch
             {
-                var c = Application.Current.MainPage;
                 // The alert is raised on the page on screen, since a page never shown gets none.
-                c.DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Online Only Content.", "OK");
             }
 
             // Reached after both success and error, so the command always becomes usable again.
@@ -114,8 +113,7 @@ namespace JournalApp.ViewModels
             // alert.
             if (!OloArticles.Any())
             {
-                var c = Application.Current.MainPage;
-                c.DisplayAlert("Notice", "No Online-Only Articles Available for " + App.pastoloyear, "OK");
+                Application.Current.MainPage.DisplayAlert("Notice", "No Online-Only Articles Available for " + App.pastoloyear, "OK");
             }
         }
     }

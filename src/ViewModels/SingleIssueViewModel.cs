@@ -111,8 +111,7 @@ namespace JournalApp.ViewModels
 
             catch
             {
-                Page cp = Application.Current.MainPage;
-                cp.DisplayAlert("Error", "Unable to load Issue Content.", "OK");
+                Application.Current.MainPage.DisplayAlert("Error", "Unable to load Issue Content.", "OK");
             }
             IsBusy = false;
             LoadSingleIssueCommand.ChangeCanExecute();
