@@ -48,7 +48,7 @@ namespace JournalApp
             {
                 try
                 {
-                    string itemname = "";
+                    string message = "";
 
                     var activity = await DisplayActionSheet("Would you like to add this article to your Favorites?", null, "Cancel", "Yes", "No");
 
@@ -73,14 +73,14 @@ namespace JournalApp
 
                         // The repository reports success or failure through StatusMessage, which
                         // is shown only when an article was actually passed in.
-                        itemname = App.FavRepo.StatusMessage;
+                        message = App.FavRepo.StatusMessage;
 
                         IsBusy = false;
 
 
                         if (item != null || App.articleselected != null)
                         {
-                           await DisplayAlert("Alert", itemname, "Ok");  
+                           await DisplayAlert("Alert", message, "Ok");  
                         }
                     } 
 

@@ -10,8 +10,8 @@ namespace JournalApp {
             listView.SeparatorColor = Color.FromHex("#ababab");
             listView.ItemTapped += (sender, args) => {
                 if (listView.SelectedItem == null) { return; }
-                var ob = listView.SelectedItem as ArticleListing;
-                App.articleselected = ob;
+                var item = listView.SelectedItem as ArticleListing;
+                App.articleselected = item;
                 Navigation.PushAsync(new Views.ArticleTabbedPage());
                 listView.SelectedItem = null;
             };
@@ -25,8 +25,8 @@ namespace JournalApp {
             // Clearing the selection below raises this again with null; returning here avoids a
             // second push.
             if (e.SelectedItem == null) { return; }
-            var ob = e.SelectedItem as ArticleListing;
-            App.articleselected = ob;
+            var item = e.SelectedItem as ArticleListing;
+            App.articleselected = item;
             Navigation.PushAsync(new Views.ArticleTabbedPage());
             ((ListView)sender).SelectedItem = null;
         }
@@ -34,13 +34,13 @@ namespace JournalApp {
         public async void OnDelete(object sender, EventArgs e) {
             var mi = (MenuItem)sender;
             if(mi.CommandParameter == null) { return; }
-            object ob = mi.CommandParameter;
+            object article = mi.CommandParameter;
             // The delete is waited on in a background task so the UI thread stays free;
             // StatusMessage is read only after it finishes.
-            await System.Threading.Tasks.Task.Factory.StartNew(() => { App.FavRepo.DeleteItemFromFavorites((ArticleListing)ob).Wait(); });
-            string p = App.FavRepo.StatusMessage;
+            await System.Threading.Tasks.Task.Factory.StartNew(() => { App.FavRepo.DeleteItemFromFavorites((ArticleListing)article).Wait(); });
+            string message = App.FavRepo.StatusMessage;
             IsBusy = false;
-            if(ob != null) { await DisplayAlert("Alert", p, "Ok"); }
+            if(article != null) { await DisplayAlert("Alert", message, "Ok"); }
             // Reload so the deleted article leaves the list.
             ViewModel.LoadFavoritesCommand.Execute(null); 
         }

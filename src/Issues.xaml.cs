@@ -82,8 +82,8 @@ namespace JournalApp
             // SelectedItem is null when the tap lands outside an item, so no page is pushed.
             if (listView2.SelectedItem == null) return; //ignore tap on hooter
 
-            var articles = listView2.SelectedItem as Issue;
-            Navigation.PushAsync(new SingleIssuePage(articles));
+            var issue = listView2.SelectedItem as Issue;
+            Navigation.PushAsync(new SingleIssuePage(issue));
 
             // Clearing the selection lets the same row be tapped again to reopen it.
             listView2.SelectedItem = null;  // unselect row
@@ -94,8 +94,8 @@ namespace JournalApp
         {
             if (listView1.SelectedItem == null) return; //ignore tap on hooter
 
-            var articles = listView1.SelectedItem as Issue;
-            Navigation.PushAsync(new SingleIssuePage(articles));
+            var issue = listView1.SelectedItem as Issue;
+            Navigation.PushAsync(new SingleIssuePage(issue));
 
             listView1.SelectedItem = null;  // unselect row
 

@@ -43,20 +43,20 @@ namespace JournalApp
                     await Detail.Navigation.PopToRootAsync();
                 }
 
-                NavigationPage page2;
+                NavigationPage sectionPage;
                 if (pages.ContainsKey(menuType))
                 {
-                    page2 = pages[menuType];
+                    sectionPage = pages[menuType];
                 }
                 else
                 {
                     // A section's stack is created on its first selection, rooted at the page the
                     // menu selected.
-                    page2 = new NavigationPage(master.PageSelection) { BarBackgroundColor = Color.FromHex("#ebebeb"), BarTextColor = Color.FromHex(Settings.AppMainHexColor) };
-                    pages.Add(menuType, page2);
+                    sectionPage = new NavigationPage(master.PageSelection) { BarBackgroundColor = Color.FromHex("#ebebeb"), BarTextColor = Color.FromHex(Settings.AppMainHexColor) };
+                    pages.Add(menuType, sectionPage);
                 }
 
-                Detail = page2;
+                Detail = sectionPage;
 
                 // Set the title of the detail to match the master
                 Detail.Title = master.PageSelection.Title;

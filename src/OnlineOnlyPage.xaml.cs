@@ -20,10 +20,10 @@ namespace JournalApp
 
             // Loop thru past years
             int yearsBeforeCurrentYear = Convert.ToInt32(App.cutOffYears);
-            DateTime cutOffDate = DateTime.UtcNow;
-            DateTime cutOffDate2 = cutOffDate.AddYears(-yearsBeforeCurrentYear);
-            int currentYear = cutOffDate.Year;
-            int cutOffYear = cutOffDate2.Year;
+            DateTime currentDate = DateTime.UtcNow;
+            DateTime cutOffDate = currentDate.AddYears(-yearsBeforeCurrentYear);
+            int currentYear = currentDate.Year;
+            int cutOffYear = cutOffDate.Year;
 
             // One entry per year from the current year back to the cut-off, newest first. With two
             // past years the sheet offers the current year and the two before it, so the array
@@ -38,17 +38,17 @@ namespace JournalApp
             // Show previous year's issues
             ToolbarItems.Add(new ToolbarItem("Years", null, async () =>
             {
-                var dropAction = await DisplayActionSheet(null, "CANCEL", null, Buttons);
+                var choice = await DisplayActionSheet(null, "CANCEL", null, Buttons);
 
                 // The sheet returns the cancel button's own text, so this comparison must match
                 // the "CANCEL" label passed above; dismissed without a choice, it returns null.
-                if (dropAction == null || dropAction.ToLower() == "cancel")
+                if (choice == null || choice.ToLower() == "cancel")
                 {
                     return;
                 }
 
                 // Update app messaging
-                App.pastoloyear = dropAction;
+                App.pastoloyear = choice;
                 // Close the side menu whatever year was picked.
                 App.MasterDetail.IsPresented = false;
 

@@ -10,8 +10,8 @@ namespace JournalApp {
             listView.SeparatorColor = Color.FromHex("#ababab"); 
             listView.ItemTapped += (sender, args) => { 
                 if (listView.SelectedItem == null) { return; }   
-                var ob = listView.SelectedItem as ArticleListing;
-                App.articleselected = ob; 
+                var item = listView.SelectedItem as ArticleListing;
+                App.articleselected = item; 
                 Navigation.PushAsync(new Views.ArticleTabbedPage());
                 // Clearing the selection lets the same article be tapped again.
                 listView.SelectedItem = null;

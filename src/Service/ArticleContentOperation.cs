@@ -27,12 +27,12 @@ namespace JournalApp.Service
 
                 httpClient.Timeout = TimeSpan.FromMilliseconds(15000);
 
-                string ServiceMethod = string.Format("{0}GetArticleAbstract/{1}",
+                string serviceUrl = string.Format("{0}GetArticleAbstract/{1}",
                      JournalApp.Settings.BaseServiceUrl, articleId);
 
-                var SignServiceHandle = Insights.TrackTime("GetAbstract");
+                var trackHandle = Insights.TrackTime("GetAbstract");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
 
@@ -41,9 +41,9 @@ namespace JournalApp.Service
                 // GetStringAsync throws on a non-success status or timeout, so neither timer is
                 // stopped and no GA timing is sent for failed calls; the exception reaches the
                 // caller.
-                var content = await httpClient.GetStringAsync(ServiceMethod);
+                var content = await httpClient.GetStringAsync(serviceUrl);
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get Abstract Content");
 
@@ -73,20 +73,20 @@ namespace JournalApp.Service
 
                 // The resources are keyed by the app id from Settings, not by article, so this
                 // call takes no arguments.
-                string ServiceMethod = string.Format("{0}GetArticleWebViewResources/{1}",
+                string serviceUrl = string.Format("{0}GetArticleWebViewResources/{1}",
                      JournalApp.Settings.BaseServiceUrl, Settings.SitecoreAppId);
 
-                var SignServiceHandle = Insights.TrackTime("GetArticleWebViewResources");
+                var trackHandle = Insights.TrackTime("GetArticleWebViewResources");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
 
                 stopWatch.Start();
 
-                var content = await httpClient.GetStringAsync(ServiceMethod);
+                var content = await httpClient.GetStringAsync(serviceUrl);
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get ArticleWebViewResources");
 
@@ -111,7 +111,7 @@ namespace JournalApp.Service
         public static async Task<bool> GetIsArticleFreeAsync(string articleId)
         {
 
-            bool ObjReturn = false;
+            bool isFree = false;
 
             using (var httpClient = new HttpClient())
             {
@@ -123,9 +123,9 @@ namespace JournalApp.Service
                 // articleId produces invalid JSON.
                 var postData = "{\"articleId\":\"" + articleId + "\"}";
 
-                var SignServiceHandle = Insights.TrackTime("GetIsArticleFree");
+                var trackHandle = Insights.TrackTime("GetIsArticleFree");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
                 stopWatch.Start();
@@ -144,15 +144,15 @@ namespace JournalApp.Service
                 // Timing here covers the body read as well as the request, unlike the GET calls
                 // which stop right after GetStringAsync.
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get Is Article Free");
 
                 if (returnValue != null)
                 {
-                    ObjReturn = DeserializeIsArticleFree(returnValue);
+                    isFree = DeserializeIsArticleFree(returnValue);
                 }
 
-                return ObjReturn;
+                return isFree;
             }
         }
         public static bool DeserializeIsArticleFree(string content)
@@ -175,20 +175,20 @@ namespace JournalApp.Service
 
                 httpClient.Timeout = TimeSpan.FromMilliseconds(15000);
 
-                string ServiceMethod = string.Format("{0}HasAccessBySubId/{1}/{2}",
+                string serviceUrl = string.Format("{0}HasAccessBySubId/{1}/{2}",
                      JournalApp.Settings.BaseServiceUrl, Settings.SitecoreAppId, subId);
 
-                var SignServiceHandle = Insights.TrackTime("GetHasAccessBySubId");
+                var trackHandle = Insights.TrackTime("GetHasAccessBySubId");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
 
                 stopWatch.Start();
 
-                var content = await httpClient.GetStringAsync(ServiceMethod);
+                var content = await httpClient.GetStringAsync(serviceUrl);
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get HasAccess by SubId");
 
@@ -217,20 +217,20 @@ namespace JournalApp.Service
 
                 httpClient.Timeout = TimeSpan.FromMilliseconds(15000);
 
-                string ServiceMethod = string.Format("{0}GetArticleBySubId/{1}/{2}",
+                string serviceUrl = string.Format("{0}GetArticleBySubId/{1}/{2}",
                      JournalApp.Settings.BaseServiceUrl, articleId, subId);
 
-                var SignServiceHandle = Insights.TrackTime("GetArticleContentBySubId");
+                var trackHandle = Insights.TrackTime("GetArticleContentBySubId");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
 
                 stopWatch.Start();
 
-                var content = await httpClient.GetStringAsync(ServiceMethod);
+                var content = await httpClient.GetStringAsync(serviceUrl);
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get Article Content by SubId");
 
@@ -275,20 +275,20 @@ namespace JournalApp.Service
                 // readers still hit a valid route.
                 string ServiceSubId = string.IsNullOrEmpty(JournalApp.Helpers.Settings.SubId) ? "free" : JournalApp.Helpers.Settings.SubId;
 
-                string ServiceMethod = string.Format("{0}RecordPdfLoad/{1}/{2}",
+                string serviceUrl = string.Format("{0}RecordPdfLoad/{1}/{2}",
                      JournalApp.Settings.BaseServiceUrl, articleId, ServiceSubId);
 
-                var SignServiceHandle = Insights.TrackTime("RecordPdfLoad");
+                var trackHandle = Insights.TrackTime("RecordPdfLoad");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
 
                 stopWatch.Start();
 
-                var content = await httpClient.GetStringAsync(ServiceMethod);
+                var content = await httpClient.GetStringAsync(serviceUrl);
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article Service", "Get RecordPdfLoad");
 

@@ -27,20 +27,20 @@ namespace JournalApp.Service
 
                 // The route is lowercase while other calls use Pascal case; the issue id goes into
                 // the path unencoded.
-                string ServiceMethod = string.Format("{0}getarticlelistbyissue/{1}", Settings.BaseServiceUrl, issueId);
+                string serviceUrl = string.Format("{0}getarticlelistbyissue/{1}", Settings.BaseServiceUrl, issueId);
 
-                var SignServiceHandle = Insights.TrackTime("GetArticleListByIssue");
+                var trackHandle = Insights.TrackTime("GetArticleListByIssue");
 
-                SignServiceHandle.Start();
+                trackHandle.Start();
 
                 Stopwatch stopWatch = new Stopwatch();
 
                 stopWatch.Start();
 
                 // Failures or a timeout throw out of this method with no GA timing sent.
-                var content = await httpClient.GetStringAsync(ServiceMethod);
+                var content = await httpClient.GetStringAsync(serviceUrl);
                 stopWatch.Stop();
-                SignServiceHandle.Stop();
+                trackHandle.Stop();
 
                 GAHelper.ServiceTiming(stopWatch.ElapsedMilliseconds, "Article List Service", "Get Article List By Issue");
 

@@ -32,12 +32,12 @@ namespace JournalApp.Service
 			watch.Start();
 			// A non-success status makes GetStringAsync throw, so timing is not reported for
 			// failed calls.
-			var httpResponse = await httpClient.GetStringAsync(serviceUrl);
+			var content = await httpClient.GetStringAsync(serviceUrl);
 
 			watch.Stop();
 			trackhandle.Stop ();
 			GAHelper.ServiceTiming (watch.ElapsedMilliseconds, "Dfp AdSlot Service", "Get AdSlot Name");
-			return DeserializeAdSlot(httpResponse);
+			return DeserializeAdSlot(content);
 		}
 
 		public static string DeserializeAdSlot(string content)

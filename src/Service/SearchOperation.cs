@@ -30,11 +30,11 @@ namespace JournalApp.Service
 			watch.Start();
 			// Cancelling the token stops the request.
 			var response = await httpClient.GetAsync(serviceUrl, cancelToken);
-			var httpResponse = await response.EnsureSuccessStatusCode().Content.ReadAsStringAsync();
+			var content = await response.EnsureSuccessStatusCode().Content.ReadAsStringAsync();
 			watch.Stop();
 			GAHelper.ServiceTiming (watch.ElapsedMilliseconds, "Search Service", "Get Search Results");
 
-			return DeserializeSearchResults(httpResponse);
+			return DeserializeSearchResults(content);
 		}
 
 		public static ObservableCollection<ArticleListing> DeserializeSearchResults(string content)

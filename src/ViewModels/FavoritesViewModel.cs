@@ -59,13 +59,13 @@ namespace JournalApp.ViewModels
 				FavoriteArticles.Clear();
 
 				//Get favorites
-				ObservableCollection<ArticleListing> temp = new ObservableCollection<ArticleListing>(await App.FavRepo.GetAllFavoritesAsync());
+				ObservableCollection<ArticleListing> saved = new ObservableCollection<ArticleListing>(await App.FavRepo.GetAllFavoritesAsync());
 
 				//build and redoobservablecollection
 				ObservableCollection<ArticleListing> favorites = new ObservableCollection<ArticleListing>();
 
 				//Get Cut off date
-				foreach (var item in temp)
+				foreach (var item in saved)
 				{
 
 					//Parse date from string
