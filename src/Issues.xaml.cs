@@ -104,7 +104,7 @@ namespace JournalApp
         void ExpandLabelClicked()
         {
             // Each tap on the current-issue label flips the grid between shown and hidden.
-            gridCurrent.IsVisible = gridCurrent.IsVisible ? false : true;
+            gridCurrent.IsVisible = !gridCurrent.IsVisible;
         }
 
         protected override void OnAppearing()

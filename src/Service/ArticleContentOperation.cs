@@ -245,8 +245,8 @@ namespace JournalApp.Service
                     // "~/media/a.pdf" gets BaseUrl prefixed. A URL with neither prefix stays
                     // unchanged. Replace affects every occurrence, not only the leading one.
                     result.PdfUrl = result.PdfUrl.Contains("/~/media")
-                    ? result.PdfUrl = result.PdfUrl.Replace("/~/media", JournalApp.Settings.BaseUrl + "~/media")
-                    : result.PdfUrl = result.PdfUrl.Replace("~/media", JournalApp.Settings.BaseUrl + "~/media");
+                    ? result.PdfUrl.Replace("/~/media", JournalApp.Settings.BaseUrl + "~/media")
+                    : result.PdfUrl.Replace("~/media", JournalApp.Settings.BaseUrl + "~/media");
                 }
 
                 return result;
